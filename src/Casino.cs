@@ -1,0 +1,60 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class Casino : MonoBehaviour
+{
+    [HideInInspector] public bool GameHasStarted;
+    [SerializeField] private GameObject ArcadeGames;
+    [SerializeField] private Roulette rl;
+    void Start()
+    {
+        
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        // Only the first child sways; the sine wave already stays within ±5 degrees, inside the ±6
+        // clamp.
+        Transform c = transform.GetChild(0);
+        c.rotation = Quaternion.Euler(new Vector3(0,0,Mathf.Clamp(Mathf.Sin(Time.time * 5) * 5, -6,6)));
+    }
+    public void CoinFlipp()
+    {
+        // The casino window hides itself while a mini-game is open and comes back when that game
+        // closes.
+        CloseWindoww(false);
+        ArcadeGames.transform.GetChild(0).gameObject.SetActive(true);
+    }
+    public void CloseFlip()
+    {
+        // Closing is ignored while a round runs, so the window cannot be left mid-game with the
+        // bet already taken.
+        if (!GameHasStarted)
+        {
+            ArcadeGames.transform.GetChild(0).gameObject.SetActive(false);
+            CloseWindoww(true);
+        }
+    }
+    public void OpenRoll()
+    {
+        CloseWindoww(false);
+        ArcadeGames.transform.GetChild(1).gameObject.SetActive(true);
+        // Called both when the roulette opens and when it closes.
+        rl.DobrePochantok();
+    }
+    public void CloseRoll()
+    {
+        if (!GameHasStarted)
+        {
+            ArcadeGames.transform.GetChild(1).gameObject.SetActive(false);
+            CloseWindoww(true);
+            rl.DobrePochantok();
+        }
+    }
+
+    private void CloseWindoww(bool wow)
+    {
+        gameObject.SetActive(wow);
+    }
+}

@@ -1,0 +1,324 @@
+using UnityEngine.UI;
+using UnityEngine;
+
+/// <summary>
+/// Case screen: lists a case's possible items, rolls a 40-entry roulette, and offers the stopped
+/// entry for sale or for the inventory.
+/// </summary>
+public class OpenCase : MonoBehaviour
+{
+
+    public AchivmentManager achivmentManager;
+    private int DropCount = 40;
+    // 0=blue 1=purple 2=rose 3=red 4=gold
+    public GameObject[] pref;
+    public GameObject[] PreIcons;
+    [SerializeField] private Transform DropRuletka;
+    [SerializeField] private Transform DropList;
+    [SerializeField] private GameObject OpenButton;
+    [SerializeField] private Transform Selectorr;
+    [HideInInspector] public bool IsOpened;
+    /// <summary>
+    /// Reset to -2500 on each opening and slowed to 0 in Update.
+    /// </summary>
+    [HideInInspector] public float ScrollSpeed = -2500;
+    [SerializeField] private GameObject ocp;
+
+    private float Tormoza;
+    public CrateItem[] CI;
+
+    [HideInInspector] public DropItemMono FinalDrop;
+    [SerializeField] private GameObject FinalDropPrefab;
+
+    private AudioSource As;
+    [SerializeField] private AudioClip[] CaseSounds;
+    [SerializeField] private PlayerStats Ps;
+
+    [SerializeField] private InventoryManager Inventory;
+    [SerializeField] private Image CaseIcon;
+    [SerializeField] private Image KeyIcon;
+    [SerializeField] private GameObject LockWindow;
+
+    [SerializeField] private MainMenuManager MMM;
+
+    [SerializeField] private GameObject WarningWindow;
+    public Color32[] DropColors;
+    private bool PlaySelectorSound;
+
+    public string[] CaseFolderName;
+    private string ThisItemName;
+
+    private RaycastHit2D hit;
+    private int thisitemprice;
+    private bool fdactive;
+    /// <summary>
+    /// Set when a roll stops and left set afterwards, since Update no longer touches it once
+    /// IsOpened clears.
+    /// </summary>
+    private bool ostanovochka;
+    private int caseid;
+    private bool sinitem;
+
+    void Start()
+    {
+        As = GetComponent<AudioSource>();
+    }
+
+    void Update()
+    {
+        Debug.DrawLine(Selectorr.position, Vector2.up, Color.red);
+        if (IsOpened)
+        {
+
+            // A zero direction makes this a point query at the selector, and only colliders on
+            // layer 8 with depth -1..1 count.
+            hit = Physics2D.Raycast(Selectorr.position, Vector2.zero, 1, 1 << 8, -1, 1);
+
+            // Linear slowdown: with Tormoza 550 it takes 2500 / 550 ≈ 4.5 s to stop, and the
+            // 525..574 range gives about 4.4 to 4.8 s.
+            ScrollSpeed = Mathf.MoveTowards(ScrollSpeed, 0, Tormoza * Time.deltaTime);
+
+            // fdactive opens the result window once per stop instead of every frame at speed zero.
+            if (ScrollSpeed == 0) { ostanovochka = true; if (!fdactive) { ShowFinalDropWindow(); As.PlayOneShot(CaseSounds[2]); fdactive = true; } }
+            else { fdactive = false; ostanovochka = false; }
+            // The tick sound plays once per entry passing the selector; entry names are unique
+            // (prefab name plus index), so a name change means a new entry.
+            if (!PlaySelectorSound && hit.collider != null) { As.PlayOneShot(CaseSounds[0]); ThisItemName = hit.collider.gameObject.name; PlaySelectorSound = true; }
+            if (hit.collider != null) { if (ThisItemName != hit.collider.gameObject.name) { PlaySelectorSound = false; } }
+
+        }
+        if (sinitem)
+        {
+            // Wobbles the shown item between -5 and 5 degrees, one full swing every 2π/5 ≈ 1.26 s.
+            FinalDropPrefab.transform.GetChild(1).GetChild(0).rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Clamp(Mathf.Sin(Time.time * 5) * 5, -6, 6)));
+        }
+    }
+
+    /// <summary>
+    /// Opening needs CratePrice in balance and, for key cases, at least one key; otherwise only the
+    /// warning shows.
+    /// </summary>
+    public void OpenCaseID()
+    {
+        bool keyYES = false;
+        if (CI[caseid].UseKey)
+        {
+            if (Ps.Keys > 0) { keyYES = true; }
+        }
+        else { keyYES = true; }
+        if (CI[caseid].CratePrice <= Ps.BP.GetInt() && keyYES)
+        {
+            if (CI[caseid].UseKey) { Ps.Keys--; }
+            WarningWindow.SetActive(false);
+            // Counters and achievements are updated at payment, before the roll result is known.
+            MMM.CaseOpened++;
+            achivmentManager.CaseOpenedCount++;
+            achivmentManager.CasePayCount += CI[caseid].CratePrice;
+            achivmentManager.ChecArchivments(achivmentManager.achivmentsBP, achivmentManager.CasePayCount);
+            achivmentManager.ChecArchivments(achivmentManager.achivmentsCase, achivmentManager.CaseOpenedCount);
+
+            LockWindow.SetActive(false);
+            Ps.SubtractionBalance(CI[caseid].CratePrice);
+            if (DropRuletka.childCount > 0) { RuletkaDestroyChilds(); }
+            ScrollSpeed = -2500;
+            IsOpened = true;
+            // The integer overload excludes the upper bound, so this yields 525..574.
+            Tormoza = Random.Range(525, 575);
+            int RareItemsGenerate = 0;
+            for (int i = 0; i < DropCount; i++)
+            {
+                // Values run 0..999: blue 0–750 is 75.1%, purple 15%, rose 5%, red 4.5%, and gold
+                // 996–999 is 0.4%.
+                int ItemID = Random.Range(0, 1000);
+                int CaseCountID = 0;
+                Sprite DropIMG = null;
+
+                if (ItemID >= 0 && ItemID <= 750) { RareItemsGenerate = Random.Range(0, CI[caseid].BlueItems.Length); CaseCountID = 0; DropIMG = CI[caseid].BlueItems[RareItemsGenerate].ItemImg; }//COMMON
+                else if (ItemID > 750 && ItemID <= 900) { RareItemsGenerate = Random.Range(0, CI[caseid].PurpleItems.Length); CaseCountID = 1; DropIMG = CI[caseid].PurpleItems[RareItemsGenerate].ItemImg; }//Свежее
+                else if (ItemID > 900 && ItemID <= 950) { RareItemsGenerate = Random.Range(0, CI[caseid].RozItems.Length); CaseCountID = 2; DropIMG = CI[caseid].RozItems[RareItemsGenerate].ItemImg; }
+                else if (ItemID > 950 && ItemID <= 995) { RareItemsGenerate = Random.Range(0, CI[caseid].RedItems.Length); CaseCountID = 3; DropIMG = CI[caseid].RedItems[RareItemsGenerate].ItemImg; }
+                else if (ItemID > 995 && ItemID <= 1000) { RareItemsGenerate = Random.Range(0, CI[caseid].GoldItems.Length); CaseCountID = 4; DropIMG = CI[caseid].GoldItems[RareItemsGenerate].ItemImg; }//GOLD
+                GameObject item = Instantiate(pref[CaseCountID], DropRuletka.position, Quaternion.identity, DropRuletka);
+                item.transform.GetChild(0).GetComponent<Image>().sprite = DropIMG;
+
+                DropItemMono D = item.GetComponent<DropItemMono>();
+                D.RareItem = CaseCountID;
+                D.CaseID = caseid;
+                // RareItemsGenerate indexes the same tier array chosen above, so the entry's data
+                // matches its sprite.
+                switch (CaseCountID)
+                {
+                    case 0:
+                        D.DDI = CI[caseid].BlueItems[RareItemsGenerate];
+                        break;
+                    case 1:
+                        D.DDI = CI[caseid].PurpleItems[RareItemsGenerate];
+                        break;
+                    case 2:
+                        D.DDI = CI[caseid].RozItems[RareItemsGenerate];
+                        break;
+                    case 3:
+                        D.DDI = CI[caseid].RedItems[RareItemsGenerate];
+                        break;
+                    case 4:
+                        D.DDI = CI[caseid].GoldItems[RareItemsGenerate];
+                        break;
+                }
+
+                item.transform.localScale = new Vector2(1, 1);
+                item.transform.name = pref[CaseCountID].name + i.ToString();
+            }
+
+            // Opening stays disabled until the roll stops and the result window re-enables it.
+            OpenButton.GetComponent<Button>().interactable = false;
+        }
+        else
+        {
+            WarningWindow.SetActive(true);
+        }
+
+
+    }
+
+    /// <summary>
+    /// Shows the page for caseidd and rebuilds the item preview list, the key icon and the warning
+    /// state.
+    /// </summary>
+    public void UpdateCaseMenu(int caseidd)
+    {
+        bool keyYES = false;
+        ocp.SetActive(false);
+        caseid = caseidd;
+
+        this.gameObject.SetActive(true);
+        DestroyDropList();
+        // Shows the lock window if any earlier roll has finished.
+        if (ostanovochka)
+        {
+            LockWindow.SetActive(true);
+        }
+
+        
+        if (!CI[caseid].UseKey)
+        {
+            KeyIcon.color = new Color32(255, 255, 255, 0);
+            keyYES = true;
+        }
+        else
+        {
+            KeyIcon.color = new Color32(255, 255, 255, 255);
+            if (Ps.Keys > 0) { keyYES = true; }
+        }
+        // Uses the same affordability rule as OpenCaseID, so the warning predicts whether opening
+        // will succeed.
+        if (Ps.BP.GetInt() >= CI[caseidd].CratePrice && keyYES) { WarningWindow.SetActive(false); }
+        else { WarningWindow.SetActive(true); }
+        if(CI[caseid].CrateImg!=null)
+            CaseIcon.sprite = CI[caseid].CrateImg;
+
+        for (int i = 0; i < CI[caseid].BlueItems.Length; i++)
+        {
+            GameObject item = Instantiate(PreIcons[0], DropList.position, Quaternion.identity, DropList);
+            item.transform.GetChild(1).GetComponent<Image>().sprite = CI[caseid].BlueItems[i].ItemImg;
+        }
+        for (int i = 0; i < CI[caseid].PurpleItems.Length; i++)
+        {
+            GameObject item = Instantiate(PreIcons[1], DropList.position, Quaternion.identity, DropList);
+            item.transform.GetChild(1).GetComponent<Image>().sprite = CI[caseid].PurpleItems[i].ItemImg;
+        }
+        for (int i = 0; i < CI[caseid].RozItems.Length; i++)
+        {
+            GameObject item = Instantiate(PreIcons[2], DropList.position, Quaternion.identity, DropList);
+            item.transform.GetChild(1).GetComponent<Image>().sprite = CI[caseid].RozItems[i].ItemImg;
+        }
+        for (int i = 0; i < CI[caseid].RedItems.Length; i++)
+        {
+            GameObject item = Instantiate(PreIcons[3], DropList.position, Quaternion.identity, DropList);
+            item.transform.GetChild(1).GetComponent<Image>().sprite = CI[caseid].RedItems[i].ItemImg;
+        }
+        for (int i = 0; i < CI[caseid].GoldItems.Length; i++)
+        {
+            GameObject item = Instantiate(PreIcons[4], DropList.position, Quaternion.identity, DropList);
+            item.transform.GetChild(1).GetComponent<Image>().sprite = CI[caseid].GoldItems[i].ItemImg;
+        }
+    }
+
+    /// <summary>
+    /// Destroy is deferred to the end of the frame, so childCount and the indices stay stable
+    /// during the loop.
+    /// </summary>
+    private void RuletkaDestroyChilds()
+    {
+        for (int i = 0; i < DropRuletka.childCount; i++)
+        {
+            Destroy(DropRuletka.GetChild(i).gameObject);
+        }
+    }
+
+    private void DestroyDropList()
+    {
+        for (int i = 0; i < DropList.childCount; i++)
+        {
+            Destroy(DropList.GetChild(i).gameObject);
+        }
+    }
+
+    /// <summary>
+    /// XP is price / 20 with integer division: 1000 BP gives 50 XP, and anything under 20 gives 0.
+    /// </summary>
+    public void SellFinalDrop()
+    {
+        Ps.SummBalance(thisitemprice);
+        int xpadd = Mathf.RoundToInt(thisitemprice / 20);
+        Ps.XP += xpadd;
+        achivmentManager.XpCount += xpadd;
+        achivmentManager.ChecArchivments(achivmentManager.achivmentsXP, achivmentManager.XpCount);
+        Ps.RefreshText();
+        FinalDropPrefab.SetActive(false);
+        sinitem = false;
+
+    }
+    public void TakeFinalDrop()
+    {
+        Inventory.AddItemTo(FinalDrop);
+        FinalDropPrefab.SetActive(false);
+        sinitem = false;
+    }
+
+    /// <summary>
+    /// Reads the entry under the selector at the stop, so the last raycast must have hit one.
+    /// </summary>
+    private void ShowFinalDropWindow()
+    {
+        OpenButton.GetComponent<Button>().interactable = true;
+
+        FinalDrop = hit.collider.gameObject.GetComponent<DropItemMono>();
+        FinalDropPrefab.transform.GetChild(1).GetChild(0).GetComponent<Image>().sprite = FinalDrop.DDI.ItemImg;
+        FinalDropPrefab.transform.GetChild(3).GetChild(0).GetComponent<Text>().text = "Sell (" + FinalDrop.DDI.BPprice + "BP)";
+        FinalDropPrefab.transform.GetChild(4).GetChild(0).GetComponent<Text>().text = FinalDrop.DDI.ItemName;
+        sinitem = true;
+        int cid = FinalDrop.RareItem;
+        FinalDropPrefab.transform.GetChild(4).GetComponent<Image>().color = DropColors[cid];
+        thisitemprice = FinalDrop.DDI.BPprice;
+        FinalDropPrefab.SetActive(true);
+        // Counts toward the interstitial only after the result is visible.
+        MMM.CommercialBreak();
+        // Ends Update's roulette handling until the next opening.
+        IsOpened = false;
+    }
+
+    /// <summary>
+    /// Ignored while a roll is running, so the page can't close mid-spin.
+    /// </summary>
+    public void CloseCasePage()
+    {
+        Debug.Log("closed");
+        if (!IsOpened)
+        {
+            DestroyDropList();
+            this.gameObject.SetActive(false);
+            ocp.SetActive(true);
+        }
+    }
+
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class RollCubik : MonoBehaviour
+{
+    Roulette oc;
+    // Start is called before the first frame update
+    void Start()
+    {
+        oc = GameObject.FindGameObjectWithTag("roll_obj").GetComponent<Roulette>();
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+       
+        // Moves sideways by the roulette's ScrollSpeed per second, independent of frame rate.
+        transform.Translate(new Vector2(oc.ScrollSpeed,0) * Time.deltaTime);
+    }
+}

@@ -1,0 +1,181 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class Roulette : MonoBehaviour
+{
+    [SerializeField] private GameObject CubikiContainer;
+    [SerializeField] private InputField Bet;
+    [SerializeField] private Transform[] betButtons; 
+    [SerializeField] private GameObject PanelBlocker;
+    [SerializeField] private PlayerStats ps;
+    [SerializeField] private Casino Casino;
+    [SerializeField] private GameObject cubikPrefab;
+    [SerializeField] private Transform Selectorr;
+    [SerializeField] private Text LastGames;
+    [SerializeField] private AudioClip[] ac;
+    private AudioSource As;
+    private int Stavka = 3;
+    private int ThisBet;
+    private bool HasProkrutka;
+    [HideInInspector] public float ScrollSpeed;
+    private int Tormoza;
+    private RaycastHit2D hit;
+    private int ThisCubik;
+    void Start()
+    {
+        As = GetComponent<AudioSource>();
+        DobrePochantok();
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        if (HasProkrutka)
+        {
+            ScrollSpeed = Mathf.MoveTowards(ScrollSpeed, 0, Tormoza * Time.deltaTime);
+            hit = Physics2D.Raycast(Selectorr.position, Vector2.zero, 1, 1 << 5);
+            if (ScrollSpeed == 0)
+            {
+                DetectFinalCube();
+            }
+          
+        }
+    }
+
+    public void StartRoll()
+    {
+        if (ThisBet > 0 && Stavka < 3 && ThisBet <= ps.BP.GetInt())
+        {
+            ps.SubtractionBalance(ThisBet);
+            DestroyRollChilds();
+            HideOtherElements(true);
+            As.PlayOneShot(ac[1]);
+            ScrollSpeed = -2500;  
+            HasProkrutka = true;
+            Tormoza = UnityEngine.Random.Range(425, 600);
+            for (int i = 0; i < 5; i++)
+            {
+                Instantiate(cubikPrefab, CubikiContainer.transform.position, Quaternion.identity, CubikiContainer.transform);
+            }
+        }     
+
+    }
+
+    public void SdelatBet(int bet)
+    {
+        ThisBet += bet;
+        UpdateBetField();
+    }
+
+   public void OdnaVtoraya()
+    {
+        if(ThisBet > 1)
+        {
+            ThisBet = ThisBet / 2;
+        }
+        UpdateBetField();
+    }
+
+    public void IksDva()
+    {
+        if(ThisBet > 0)
+        {
+            ThisBet = ThisBet * 2;
+        }
+        UpdateBetField();
+    }
+
+    public void ClearBet()
+    {
+        ThisBet = 0;
+        UpdateBetField();
+    }
+
+    public void VaBank()
+    {
+        ThisBet = ps.BP.GetInt();
+        UpdateBetField();
+    }
+
+    public void StavkaTo(int st)
+    {
+        Stavka = st;
+        betButtons[0].GetChild(0).GetComponent<Text>().text = "X2"; 
+        betButtons[1].GetChild(0).GetComponent<Text>().text = "X14";
+        betButtons[2].GetChild(0).GetComponent<Text>().text = "X2";
+        betButtons[Stavka].GetChild(0).GetComponent<Text>().text = ThisBet + " BP";
+    }
+
+    private void UpdateBetField()
+    {
+        Bet.text = ThisBet.ToString();    
+        if(Stavka != 3)
+        {
+            betButtons[Stavka].GetChild(0).GetComponent<Text>().text = ThisBet + " BP";
+        }
+    }
+
+    public  void DobrePochantok()
+    {
+        DestroyRollChilds();
+        Instantiate(cubikPrefab, CubikiContainer.transform.position, Quaternion.identity, CubikiContainer.transform);
+    }
+
+    private void DestroyRollChilds()
+    {
+        if(CubikiContainer.transform.childCount > 0 )
+        {
+            for (int i = 0; i < CubikiContainer.transform.childCount; i++)
+            {
+                Destroy(CubikiContainer.transform.GetChild(i).gameObject);
+            }
+        }
+    }
+
+    private void DetectFinalCube()
+    {
+        int c = int.Parse(hit.collider.transform.GetChild(0).GetComponent<Text>().text);
+        if(c == 0)
+        {
+            ThisCubik = 1;
+        }
+        else if(c > 7)
+        {
+            ThisCubik = 2;
+        }
+        else if(c != 0 && c < 8)
+        {
+            ThisCubik = 0;
+        }
+
+        if(Stavka == ThisCubik && c > 0)
+        {
+            ps.SummBalance(ThisBet * 2);
+            As.PlayOneShot(ac[0]);
+        }
+        else if (Stavka == ThisCubik && c == 0)
+        {
+            ps.SummBalance(ThisBet * 14);
+            As.PlayOneShot(ac[0]);
+        }
+
+
+        LastGames.text = LastGames.text + c.ToString() + ", ";
+
+        HideOtherElements(false);
+        HasProkrutka = false;
+    }
+
+    private void HideOtherElements(bool beba)
+    {
+        Casino.GameHasStarted = beba;
+        PanelBlocker.SetActive(beba);   
+    }
+
+    public void SetCustomBetValue()
+    {
+        ThisBet = int.Parse(Bet.text);
+        UpdateBetField();
+    }
+}
