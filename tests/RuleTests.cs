@@ -32,6 +32,22 @@ public class RuleTests : Play
     }
 
     [Fact]
+    public void Achievements_UnlockAtTheTargetWithOneNoticeOnly()
+    {
+        var manager = Get<AchivmentManager>();
+        manager.ChecArchivments(manager.achivmentsCase, 1);
+        manager.ChecArchivments(manager.achivmentsCase, 2);
+        Assert.Equal((true, false, 0.04f), (manager.achivmentsCase[0].unLock, manager.achivmentsCase[1].unLock, manager.achivmentsCase[1].AchivProg));
+        Do("wait 2.1");
+        Assert.True(Shown("MessagePanel"));
+        Assert.Equal("Opener 1", Text("MessageText"));
+        Do("wait 2");
+        Assert.False(Shown("MessagePanel"));
+        Do("wait 2.1");
+        Assert.False(Shown("MessagePanel"));
+    }
+
+    [Fact]
     public void Levels_RiseOneAFrameKeepingTheRestAndStopAtMaxLevel()
     {
         Get<PlayerStats>().XP = 2500;
