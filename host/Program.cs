@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -92,7 +93,7 @@ public static class Host
     }
 
     /// <summary>A button may call a component on an inactive object: those count when no active one does.</summary>
-    static System.Collections.Generic.List<MonoBehaviour> Components(string type, bool inactive) =>
+    static List<MonoBehaviour> Components(string type, bool inactive) =>
         PlayerLoop.Objects(null, inactive).SelectMany(g => g.GetComponents<MonoBehaviour>()).Where(c => c.GetType().Name == type).ToList();
 
     /// <summary>Types into the InputField, or picks the Dropdown entry, of the named object.</summary>

@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -16,7 +18,7 @@ public static class Scenes
     };
     static readonly string[] CaseFolderName = { "StreetCase", "VaultCase" };
 
-    public static void Register() => PlayerLoop.Scenes = new System.Func<GameObject>[] { LoadingScene, GameScene };
+    public static void Register() => PlayerLoop.Scenes = new Func<GameObject>[] { LoadingScene, GameScene };
 
     static GameObject LoadingScene()
     {
@@ -329,10 +331,10 @@ public static class Scenes
         foreach (var p in fields.GetType().GetProperties())
         {
             var type = target.GetType();
-            System.Reflection.FieldInfo f = null;
+            FieldInfo f = null;
             for (; f == null && type != null; type = type.BaseType)
-                f = type.GetField(p.Name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-            if (f == null) throw new System.MissingFieldException(target.GetType().Name, p.Name);
+                f = type.GetField(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (f == null) throw new MissingFieldException(target.GetType().Name, p.Name);
             f.SetValue(target, p.GetValue(fields));
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -293,6 +294,6 @@ public class JobTests : Play
 
 static class TransformExtensions
 {
-    public static System.Collections.Generic.IEnumerable<Transform> Children(this Transform t) =>
+    public static IEnumerable<Transform> Children(this Transform t) =>
         Enumerable.Range(0, t.childCount).Select(t.GetChild);
 }
