@@ -133,7 +133,7 @@ public static class Scenes
             AchivmentsPanel = achivmentsPanel.transform, achivmenProgress = achivProgress,
             achivmentsLvL = Achivments("Level", "Reach level {0}", 2, 10),
             achivmentsBP = Achivments("Spender", "Pay {0} BP for cases", 5000, 100000),
-            achivmentsCase = Achivments("Opener", "Open {0} cases", 1, 50),
+            achivmentsCase = Achivments("Opener", "Cases opened: {0}", 1, 50),
             achivmentsXP = Achivments("Learner", "Earn {0} XP", 100, 5000)
         });
 
