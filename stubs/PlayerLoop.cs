@@ -63,7 +63,7 @@ namespace UnityEngine
             frame++;
             Time.deltaTime = Step;
             Time.time = frame * Step;
-            var live = Objects().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+            var live = Behaviours();
             foreach (var b in live.Where(b => !b.started).ToList())
                 if (Active(b)) { b.started = true; Send(b, "Start"); }
             foreach (var b in live)
@@ -86,9 +86,10 @@ namespace UnityEngine
         /// <summary>OnApplicationPause, OnApplicationQuit and the like, to every active behaviour.</summary>
         public static void Broadcast(string message, params object[] args)
         {
-            foreach (var b in Objects().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList())
-                Send(b, message, args);
+            foreach (var b in Behaviours()) Send(b, message, args);
         }
+
+        static List<MonoBehaviour> Behaviours() => Objects().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
 
         /// <summary>The active objects of the scene (or under one object), depth first; all of them with inactive.</summary>
         public static List<GameObject> Objects(GameObject from = null, bool inactive = false)

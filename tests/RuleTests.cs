@@ -113,18 +113,8 @@ public class RuleTests : Play
         Assert.Equal(15000, Balance);
         Assert.False(Shown("CoinInterface"));
         Do("set BetField 100", "call CoinFlipGame.SdelatBet");
-        var outcomes = new bool[2];
-        for (int round = 0; round < 20 && !outcomes.All(o => o); round++)
-        {
-            var before = Balance;
-            Do("call CoinFlipGame.PlayOfTheGame");
-            Assert.Equal(before - 100, Balance);
-            Do("wait 6.1");
-            var won = Find("Coin").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("flippp");
-            Assert.Equal(before + (won ? 100 : -100), Balance);
-            outcomes[won ? 1 : 0] = true;
-        }
-        Assert.All(outcomes, Assert.True);
+        PlayRounds("call CoinFlipGame.PlayOfTheGame", "wait 6.1",
+            () => Find("Coin").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("flippp"));
     }
 
     [Fact]
@@ -136,19 +126,11 @@ public class RuleTests : Play
         Assert.Equal(15000, Balance);
         Assert.Contains("FormatException", Output);
         Do("call Roulette.SdelatBet 100");
-        var outcomes = new bool[2];
-        for (int round = 0; round < 20 && !outcomes.All(o => o); round++)
+        PlayRounds("call Roulette.StartRoll", "wait 7", () =>
         {
-            var before = Balance;
-            Do("call Roulette.StartRoll");
-            Assert.Equal(before - 100, Balance);
-            Do("wait 7");
             var number = int.Parse(Text("LastGames").Split(", ", StringSplitOptions.RemoveEmptyEntries).Last());
-            var won = number > 0 && number < 8;
-            Assert.Equal(before + (won ? 100 : -100), Balance);
-            outcomes[won ? 1 : 0] = true;
-        }
-        Assert.All(outcomes, Assert.True);
+            return number > 0 && number < 8;
+        });
     }
 
     [Fact]
@@ -168,5 +150,23 @@ public class RuleTests : Play
         Host.Start();
         Assert.Equal((14300, "Keys: 1"), (Balance, Text("KeysText")));
         Assert.Empty(Get<InventoryManager>().InvItems);
+    }
+
+    /// <summary>Plays rounds of a 100 BP bet until a win and a loss have both been seen: each round takes the
+    /// bet once, and only a win pays it back double.</summary>
+    static void PlayRounds(string play, string wait, Func<bool> won)
+    {
+        var outcomes = new bool[2];
+        for (int round = 0; round < 20 && !outcomes.All(o => o); round++)
+        {
+            var before = Balance;
+            Do(play);
+            Assert.Equal(before - 100, Balance);
+            Do(wait);
+            var win = won();
+            Assert.Equal(before + (win ? 100 : -100), Balance);
+            outcomes[win ? 1 : 0] = true;
+        }
+        Assert.All(outcomes, Assert.True);
     }
 }
