@@ -77,7 +77,7 @@ public class Craft : MonoBehaviour
     }
     void DropItemsFindl()
     {
-        // Only rarities 0 to 2 have a next pool; any other value leaves dropItems null.
+        // Rarities 0 to 3 have a next pool; gold (4) has none and leaves dropItems null.
         switch (RareSetting)
         {
             case 0:
@@ -88,6 +88,9 @@ public class Craft : MonoBehaviour
                 break;
             case 2:
                 dropItems = openCase.CI[CaseIDSetting].RedItems;
+                break;
+            case 3:
+                dropItems = openCase.CI[CaseIDSetting].GoldItems;
                 break;
         }
     }

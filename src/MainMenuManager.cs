@@ -137,7 +137,7 @@ public class MainMenuManager : MonoBehaviour, IRewardedVideoAdListener, IInterst
 
      
 
-    public void onRewardedVideoLoaded() { print("Interstitial opened"); }
+    public void onRewardedVideoLoaded() { print("Interstitial opened"); PageAdIsLoaded(); }
     public void onRewardedVideoFailedToLoad() { print("Interstitial opened"); }
     public void onRewardedVideoShown() { print("Video shown"); }
     public void onRewardedVideoClosed(bool finished) { print("Video shown"); }

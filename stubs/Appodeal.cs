@@ -1,5 +1,6 @@
 // Stand-in for the Appodeal ads SDK: no ad network. Each show prints one line saying which ad stood in and
-// tells the registered listener what a shown ad would: a rewarded video is shown, finished and closed.
+// tells the registered listener what a shown ad would: a rewarded video is shown, finished and closed. A rewarded
+// video counts as loaded once a listener is set and again after each one closes, the next being cached.
 using System;
 using AppodealAds.Unity.Common;
 
@@ -16,7 +17,11 @@ namespace AppodealAds.Unity.Api
         public static void initialize(string appKey, int adTypes) { }
         public static void setSmartBanners(bool smartBanners) { }
         public static void setInterstitialCallbacks(IInterstitialAdListener listener) => interstitialListener = listener;
-        public static void setRewardedVideoCallbacks(IRewardedVideoAdListener listener) => rewardedVideoListener = listener;
+        public static void setRewardedVideoCallbacks(IRewardedVideoAdListener listener)
+        {
+            rewardedVideoListener = listener;
+            listener?.onRewardedVideoLoaded();
+        }
 
         public static void show(int adType)
         {
@@ -26,6 +31,7 @@ namespace AppodealAds.Unity.Api
                 rewardedVideoListener?.onRewardedVideoShown();
                 rewardedVideoListener?.onRewardedVideoFinished(0, "");
                 rewardedVideoListener?.onRewardedVideoClosed(true);
+                rewardedVideoListener?.onRewardedVideoLoaded();
             }
             else if (adType == INTERSTITIAL)
             {

@@ -263,6 +263,7 @@ public class JobTests : Play
     [Fact]
     public void Ads_InterstitialAfterFivePaidOpeningsAndRewardedVideoGives5000()
     {
+        Assert.True(Shown("CBwindow"));
         for (int i = 0; i < 4; i++) OpenCase(0);
         Assert.DoesNotContain("interstitial", Output);
         OpenCase(0);

@@ -91,6 +91,14 @@ public class RuleTests : Play
         Assert.Equal(12, Find("CraftInventoryPanel").transform.childCount);
         Do("call Craft.EnterRareSetting 1");
         Assert.Equal(0, Find("CraftInventoryPanel").transform.childCount);
+        GiveItems(10, 3, 1);
+        Do("call Craft.EnterRareSetting 3");
+        for (int i = 0; i < 10; i++) Do("call ItemCraftButtonInvent.OnClick");
+        Do("call Craft.StartCraft", "call Craft.TakeFinalDrop");
+        var gold = Get<InventoryManager>().InvItems.Last();
+        Assert.Equal((4, 1, 13), (gold.Rare, gold.CaseID, Get<InventoryManager>().InvItems.Count));
+        Assert.Contains(gold.ItemName, Get<OpenCase>().CI[1].GoldItems.Select(i => i.ItemName));
+        Assert.DoesNotContain("Exception", Output);
     }
 
     [Fact]
