@@ -48,6 +48,7 @@ public class Craft : MonoBehaviour
         {
             CaseIDSetting = 0;
             NotCaseIdSetting = true;
+            RefreshInvent();
             Refresh();
         }
     }
@@ -72,6 +73,8 @@ public class Craft : MonoBehaviour
             craftItems.Clear();
             Refresh();
             RefreshInvent();
+            // Inventory cells hold list indexes, so they are rebuilt once the ten items are gone.
+            inventoryManager.UpdateInventoryItems();
             dropItems = null;
         }
     }
