@@ -118,14 +118,16 @@ public class SaveManager : MonoBehaviour
         Save();
     }
 
+    // A value too large to multiply by the key is stored as its complement, which lies below -key,
+    // the lowest code of any value of zero or more.
     int Coder(int key, int i)
     {
-        return (i * key) - key;
+        return (long)i * key > int.MaxValue ? ~i : (i * key) - key;
     }
 
     int decoder(int key, int i)
     {
-        return (i + key) / key;
+        return i < -key ? ~i : (i + key) / key;
     }
 
     void OnApplicationPause(bool ispaused)
