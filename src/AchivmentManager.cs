@@ -146,6 +146,7 @@ public class AchivmentManager : MonoBehaviour
             {
                 Destroy(AchivGameObjects[i]);
             }
+            AchivGameObjects.Clear();
         }
     }
 

@@ -175,7 +175,8 @@ public class Roulette : MonoBehaviour
 
     public void SetCustomBetValue()
     {
-        ThisBet = int.Parse(Bet.text);
+        // On text that is not a number, TryParse leaves ThisBet at 0, which StartRoll then refuses.
+        int.TryParse(Bet.text, out ThisBet);
         UpdateBetField();
     }
 }
