@@ -216,6 +216,11 @@ public class JobTests : Play
         Assert.Equal(item, Get<InventoryManager>().InvItems.Single().ItemName);
         Do("wait 2.1");
         Assert.False(Shown("MessagePanel"));
+        Get<SaveManager>().k = 99;
+        PlayerPrefs.SetInt("k", 99);
+        Get<PlayerStats>().BP = new SecureInt(30000000);
+        Restart();
+        Assert.Equal(30000000, Balance);
     }
 
     [Fact]

@@ -98,6 +98,13 @@ public class RuleTests : Play
         var gold = Get<InventoryManager>().InvItems.Last();
         Assert.Equal((4, 1, 13), (gold.Rare, gold.CaseID, Get<InventoryManager>().InvItems.Count));
         Assert.Contains(gold.ItemName, Get<OpenCase>().CI[1].GoldItems.Select(i => i.ItemName));
+        GiveItems(1, 0, 0);
+        Do("call Craft.EnterRareSetting 0");
+        for (int i = 0; i < 10; i++) Do("call ItemCraftButtonInvent.OnClick");
+        Do("call Craft.StartCraft", "call Craft.SellFinalDrop");
+        Assert.Equal(3, Find("CraftInventoryPanel").transform.childCount);
+        Do("call MainMenuManager.CloseOtherPages 1", "call DropItemMono.ClickItem", "call InventoryManager.Sell");
+        Assert.Equal(new[] { 1, 1, 1 }, Get<InventoryManager>().InvItems.Select(i => i.CaseID));
         Assert.DoesNotContain("Exception", Output);
     }
 
@@ -132,7 +139,7 @@ public class RuleTests : Play
             "call Roulette.SetCustomBetValue", "call Roulette.StartRoll", "call Roulette.ClearBet", "set Bet ten",
             "call Roulette.SetCustomBetValue", "call Roulette.StartRoll");
         Assert.Equal(15000, Balance);
-        Assert.Contains("FormatException", Output);
+        Assert.DoesNotContain("Exception", Output);
         Do("call Roulette.SdelatBet 100");
         PlayRounds("call Roulette.StartRoll", "wait 7", () =>
         {
