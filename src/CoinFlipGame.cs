@@ -6,31 +6,31 @@ public class CoinFlipGame : MonoBehaviour
 {
     [SerializeField] GameObject BlockButtons;
     [SerializeField] Casino casino;
-    int timerrr = 3;
+    int countdown = 3;
     [SerializeField] PlayerStats ps;
     [SerializeField] PlayerStats PS;
     [SerializeField] GameObject CoinInterface;
     [SerializeField] Sprite[] CoinSprites;
     [SerializeField] InputField BetField;
-    int StavkaCoin = 3;
+    int ChosenSide = 3;
     [SerializeField] GameObject gs;
     bool GameStarted;
     [SerializeField] GameObject coin;
     [SerializeField] Image[] CoinsHao;
     [SerializeField] Transform Galochka;
-    Animator animka;
-    int win;
-    bool hibeba;
+    Animator coinAnimator;
+    int roll;
+    bool landedOnSideZero;
     int ThisCoinBet;
     void Start()
     {
-        animka = coin.GetComponent<Animator>();
+        coinAnimator = coin.GetComponent<Animator>();
     }
     public void PlayOfTheGame()
     {
         // A round needs a positive bet that the balance covers and a side already chosen;
-        // StavkaCoin starts at 3 so nothing plays until ChangeStackaCoin sets 0 or 1.
-        if (ThisCoinBet > 0 && StavkaCoin < 3 && ThisCoinBet <= ps.BP.GetInt())
+        // ChosenSide starts at 3 so nothing plays until ChangeStackaCoin sets 0 or 1.
+        if (ThisCoinBet > 0 && ChosenSide < 3 && ThisCoinBet <= ps.BP.GetInt())
         {
             gs.SetActive(false);
             // The bet is taken up front; Winner later pays back double on a win, so a loss simply
@@ -39,22 +39,22 @@ public class CoinFlipGame : MonoBehaviour
             BlockButtons.SetActive(true);
             casino.GameHasStarted = true;
             CoinInterface.SetActive(true);
-            InizializeGame();
+            InitializeGame();
             // Range(0, 100) gives 0..99; below 50 lands on side 0, so each side has exactly 50
             // chances.
-            win = Random.Range(0, 100);
+            roll = Random.Range(0, 100);
             StartCoroutine(StartFlip());
         }
     }
     IEnumerator StartFlip()
     {
         // Reset before each countdown so a second round starts again from 3.
-        timerrr = 3;
+        countdown = 3;
         coin.transform.parent.gameObject.SetActive(false);
         CoinInterface.transform.GetChild(6).gameObject.SetActive(true);
         CoinInterface.transform.GetChild(6).GetComponent<Animator>().Play("Loadinggg");
         CoinInterface.transform.GetChild(6).GetChild(0).GetComponent<Text>().text = "3";
-        StartCoroutine(KrasiviyTimer());
+        StartCoroutine(CountdownTick());
         yield return new WaitForSeconds(3);
         CoinInterface.transform.GetChild(6).gameObject.SetActive(false);
         FlipCoin();
@@ -63,27 +63,27 @@ public class CoinFlipGame : MonoBehaviour
     /// Ticks once per second and restarts itself until the text reaches 1, matching the 3-second
     /// wait in StartFlip.
     /// </summary>
-    IEnumerator KrasiviyTimer()
+    IEnumerator CountdownTick()
     {
         yield return new WaitForSeconds(1);
-        if (timerrr > 1)
+        if (countdown > 1)
         {
-            timerrr--;
-            CoinInterface.transform.GetChild(6).GetChild(0).GetComponent<Text>().text = timerrr.ToString();
-            StartCoroutine(KrasiviyTimer());
+            countdown--;
+            CoinInterface.transform.GetChild(6).GetChild(0).GetComponent<Text>().text = countdown.ToString();
+            StartCoroutine(CountdownTick());
         }
     }
     public void FlipCoin()
     {
         coin.transform.parent.gameObject.SetActive(true);
-        Animator cat = coin.transform.parent.GetComponent<Animator>();
-        if (win < 50)
+        Animator overlayAnimator = coin.transform.parent.GetComponent<Animator>();
+        if (roll < 50)
         {
-            animka.Play("flipp"); cat.Play("overlay"); hibeba = true;
+            coinAnimator.Play("flipp"); overlayAnimator.Play("overlay"); landedOnSideZero = true;
         }
         else
         {
-            animka.Play("flippp"); cat.Play("overlay2"); hibeba = false;
+            coinAnimator.Play("flippp"); overlayAnimator.Play("overlay2"); landedOnSideZero = false;
         }
         StartCoroutine(CloseOtherWindows());
     }
@@ -100,23 +100,23 @@ public class CoinFlipGame : MonoBehaviour
     }
     void Winner()
     {
-        if (StavkaCoin == 0 && win < 50)
+        if (ChosenSide == 0 && roll < 50)
         {
-            // A 10 BP bet on side 0 with win 30 pays back 20 BP, a net gain of 10.
+            // A 10 BP bet on side 0 with roll 30 pays back 20 BP, a net gain of 10.
             ps.SummBalance(ThisCoinBet * 2);
         }
-        else if (StavkaCoin == 1 && win >= 50)
+        else if (ChosenSide == 1 && roll >= 50)
         {
             ps.SummBalance(ThisCoinBet * 2);
         }
     }
-    void InizializeGame()
+    void InitializeGame()
     {
         CoinInterface.transform.GetChild(2).GetComponent<Text>().text = "Bet: " + ThisCoinBet + " BP";
         CoinInterface.transform.GetChild(2).GetChild(0).GetComponent<Text>().text = "Bet: " + ThisCoinBet + " BP";
         // Puts the chosen side's sprite in the first slot so the result screen shows the player's
         // pick first.
-        if (StavkaCoin == 0)
+        if (ChosenSide == 0)
         {
             CoinsHao[0].sprite = CoinSprites[0];
             CoinsHao[1].sprite = CoinSprites[1];
@@ -129,7 +129,7 @@ public class CoinFlipGame : MonoBehaviour
     }
     public void ChangeStackaCoin(int sc)
     {
-        StavkaCoin = sc;
+        ChosenSide = sc;
         if (sc == 0)
         {
             Galochka.transform.localPosition = new Vector2(-200f, 90f);
