@@ -16,14 +16,13 @@ public class Casino : MonoBehaviour
     {
         // Only the first child sways; the sine wave already stays within ±5 degrees, inside the ±6
         // clamp.
-        Transform c = transform.GetChild(0);
-        c.rotation = Quaternion.Euler(new Vector3(0,0,Mathf.Clamp(Mathf.Sin(Time.time * 5) * 5, -6,6)));
+        transform.GetChild(0).rotation = Quaternion.Euler(new Vector3(0,0,Mathf.Clamp(Mathf.Sin(Time.time * 5) * 5, -6,6)));
     }
     public void CoinFlipp()
     {
         // The casino window hides itself while a mini-game is open and comes back when that game
         // closes.
-        CloseWindoww(false);
+        ShowWindow(false);
         ArcadeGames.transform.GetChild(0).gameObject.SetActive(true);
     }
     public void CloseFlip()
@@ -33,28 +32,28 @@ public class Casino : MonoBehaviour
         if (!GameHasStarted)
         {
             ArcadeGames.transform.GetChild(0).gameObject.SetActive(false);
-            CloseWindoww(true);
+            ShowWindow(true);
         }
     }
     public void OpenRoll()
     {
-        CloseWindoww(false);
+        ShowWindow(false);
         ArcadeGames.transform.GetChild(1).gameObject.SetActive(true);
         // Called both when the roulette opens and when it closes.
-        rl.DobrePochantok();
+        rl.ResetStrip();
     }
     public void CloseRoll()
     {
         if (!GameHasStarted)
         {
             ArcadeGames.transform.GetChild(1).gameObject.SetActive(false);
-            CloseWindoww(true);
-            rl.DobrePochantok();
+            ShowWindow(true);
+            rl.ResetStrip();
         }
     }
 
-    private void CloseWindoww(bool wow)
+    private void ShowWindow(bool show)
     {
-        gameObject.SetActive(wow);
+        gameObject.SetActive(show);
     }
 }

@@ -2,11 +2,11 @@ using UnityEngine;
 
 public class RollCubik : MonoBehaviour
 {
-    Roulette oc;
+    Roulette roulette;
     // Start is called before the first frame update
     void Start()
     {
-        oc = GameObject.FindGameObjectWithTag("roll_obj").GetComponent<Roulette>();
+        roulette = GameObject.FindGameObjectWithTag("roll_obj").GetComponent<Roulette>();
     }
 
     // Update is called once per frame
@@ -14,6 +14,6 @@ public class RollCubik : MonoBehaviour
     {
        
         // Moves sideways by the roulette's ScrollSpeed per second, independent of frame rate.
-        transform.Translate(new Vector2(oc.ScrollSpeed,0) * Time.deltaTime);
+        transform.Translate(new Vector2(roulette.ScrollSpeed,0) * Time.deltaTime);
     }
 }

@@ -15,25 +15,25 @@ public class Roulette : MonoBehaviour
     [SerializeField] private Text LastGames;
     [SerializeField] private AudioClip[] ac;
     private AudioSource As;
-    private int Stavka = 3;
+    private int BetChoice = 3;
     private int ThisBet;
-    private bool HasProkrutka;
+    private bool IsRolling;
     [HideInInspector] public float ScrollSpeed;
-    private int Tormoza;
+    private int Braking;
     private RaycastHit2D hit;
-    private int ThisCubik;
+    private int ResultChoice;
     void Start()
     {
         As = GetComponent<AudioSource>();
-        DobrePochantok();
+        ResetStrip();
     }
 
     // Update is called once per frame
     void Update()
     {
-        if (HasProkrutka)
+        if (IsRolling)
         {
-            ScrollSpeed = Mathf.MoveTowards(ScrollSpeed, 0, Tormoza * Time.deltaTime);
+            ScrollSpeed = Mathf.MoveTowards(ScrollSpeed, 0, Braking * Time.deltaTime);
             hit = Physics2D.Raycast(Selectorr.position, Vector2.zero, 1, 1 << 5);
             if (ScrollSpeed == 0)
             {
@@ -45,15 +45,15 @@ public class Roulette : MonoBehaviour
 
     public void StartRoll()
     {
-        if (ThisBet > 0 && Stavka < 3 && ThisBet <= ps.BP.GetInt())
+        if (ThisBet > 0 && BetChoice < 3 && ThisBet <= ps.BP.GetInt())
         {
             ps.SubtractionBalance(ThisBet);
             DestroyRollChilds();
             HideOtherElements(true);
             As.PlayOneShot(ac[1]);
             ScrollSpeed = -2500;  
-            HasProkrutka = true;
-            Tormoza = UnityEngine.Random.Range(425, 600);
+            IsRolling = true;
+            Braking = UnityEngine.Random.Range(425, 600);
             for (int i = 0; i < 5; i++)
             {
                 Instantiate(cubikPrefab, CubikiContainer.transform.position, Quaternion.identity, CubikiContainer.transform);
@@ -100,23 +100,23 @@ public class Roulette : MonoBehaviour
 
     public void StavkaTo(int st)
     {
-        Stavka = st;
+        BetChoice = st;
         betButtons[0].GetChild(0).GetComponent<Text>().text = "X2"; 
         betButtons[1].GetChild(0).GetComponent<Text>().text = "X14";
         betButtons[2].GetChild(0).GetComponent<Text>().text = "X2";
-        betButtons[Stavka].GetChild(0).GetComponent<Text>().text = ThisBet + " BP";
+        betButtons[BetChoice].GetChild(0).GetComponent<Text>().text = ThisBet + " BP";
     }
 
     private void UpdateBetField()
     {
         Bet.text = ThisBet.ToString();    
-        if(Stavka != 3)
+        if(BetChoice != 3)
         {
-            betButtons[Stavka].GetChild(0).GetComponent<Text>().text = ThisBet + " BP";
+            betButtons[BetChoice].GetChild(0).GetComponent<Text>().text = ThisBet + " BP";
         }
     }
 
-    public  void DobrePochantok()
+    public  void ResetStrip()
     {
         DestroyRollChilds();
         Instantiate(cubikPrefab, CubikiContainer.transform.position, Quaternion.identity, CubikiContainer.transform);
@@ -135,42 +135,42 @@ public class Roulette : MonoBehaviour
 
     private void DetectFinalCube()
     {
-        int c = int.Parse(hit.collider.transform.GetChild(0).GetComponent<Text>().text);
-        if(c == 0)
+        int number = int.Parse(hit.collider.transform.GetChild(0).GetComponent<Text>().text);
+        if(number == 0)
         {
-            ThisCubik = 1;
+            ResultChoice = 1;
         }
-        else if(c > 7)
+        else if(number > 7)
         {
-            ThisCubik = 2;
+            ResultChoice = 2;
         }
-        else if(c != 0 && c < 8)
+        else if(number != 0 && number < 8)
         {
-            ThisCubik = 0;
+            ResultChoice = 0;
         }
 
-        if(Stavka == ThisCubik && c > 0)
+        if(BetChoice == ResultChoice && number > 0)
         {
             ps.SummBalance(ThisBet * 2);
             As.PlayOneShot(ac[0]);
         }
-        else if (Stavka == ThisCubik && c == 0)
+        else if (BetChoice == ResultChoice && number == 0)
         {
             ps.SummBalance(ThisBet * 14);
             As.PlayOneShot(ac[0]);
         }
 
 
-        LastGames.text = LastGames.text + c.ToString() + ", ";
+        LastGames.text = LastGames.text + number.ToString() + ", ";
 
         HideOtherElements(false);
-        HasProkrutka = false;
+        IsRolling = false;
     }
 
-    private void HideOtherElements(bool beba)
+    private void HideOtherElements(bool started)
     {
-        Casino.GameHasStarted = beba;
-        PanelBlocker.SetActive(beba);   
+        Casino.GameHasStarted = started;
+        PanelBlocker.SetActive(started);   
     }
 
     public void SetCustomBetValue()
