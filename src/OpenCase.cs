@@ -24,7 +24,7 @@ public class OpenCase : MonoBehaviour
     [HideInInspector] public float ScrollSpeed = -2500;
     [SerializeField] private GameObject ocp;
 
-    private float Tormoza;
+    private float Braking;
     public CrateItem[] CI;
 
     [HideInInspector] public DropItemMono FinalDrop;
@@ -50,14 +50,14 @@ public class OpenCase : MonoBehaviour
 
     private RaycastHit2D hit;
     private int thisitemprice;
-    private bool fdactive;
+    private bool finalDropShown;
     /// <summary>
     /// Set when a roll stops and left set afterwards, since Update no longer touches it once
     /// IsOpened clears.
     /// </summary>
-    private bool ostanovochka;
+    private bool rollStopped;
     private int caseid;
-    private bool sinitem;
+    private bool swingItem;
 
     void Start()
     {
@@ -74,20 +74,20 @@ public class OpenCase : MonoBehaviour
             // layer 8 with depth -1..1 count.
             hit = Physics2D.Raycast(Selectorr.position, Vector2.zero, 1, 1 << 8, -1, 1);
 
-            // Linear slowdown: with Tormoza 550 it takes 2500 / 550 ≈ 4.5 s to stop, and the
+            // Linear slowdown: with Braking 550 it takes 2500 / 550 ≈ 4.5 s to stop, and the
             // 525..574 range gives about 4.4 to 4.8 s.
-            ScrollSpeed = Mathf.MoveTowards(ScrollSpeed, 0, Tormoza * Time.deltaTime);
+            ScrollSpeed = Mathf.MoveTowards(ScrollSpeed, 0, Braking * Time.deltaTime);
 
-            // fdactive opens the result window once per stop instead of every frame at speed zero.
-            if (ScrollSpeed == 0) { ostanovochka = true; if (!fdactive) { ShowFinalDropWindow(); As.PlayOneShot(CaseSounds[2]); fdactive = true; } }
-            else { fdactive = false; ostanovochka = false; }
+            // finalDropShown opens the result window once per stop instead of every frame at speed zero.
+            if (ScrollSpeed == 0) { rollStopped = true; if (!finalDropShown) { ShowFinalDropWindow(); As.PlayOneShot(CaseSounds[2]); finalDropShown = true; } }
+            else { finalDropShown = false; rollStopped = false; }
             // The tick sound plays once per entry passing the selector; entry names are unique
             // (prefab name plus index), so a name change means a new entry.
             if (!PlaySelectorSound && hit.collider != null) { As.PlayOneShot(CaseSounds[0]); ThisItemName = hit.collider.gameObject.name; PlaySelectorSound = true; }
             if (hit.collider != null) { if (ThisItemName != hit.collider.gameObject.name) { PlaySelectorSound = false; } }
 
         }
-        if (sinitem)
+        if (swingItem)
         {
             // Wobbles the shown item between -5 and 5 degrees, one full swing every 2π/5 ≈ 1.26 s.
             FinalDropPrefab.transform.GetChild(1).GetChild(0).rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Clamp(Mathf.Sin(Time.time * 5) * 5, -6, 6)));
@@ -100,13 +100,13 @@ public class OpenCase : MonoBehaviour
     /// </summary>
     public void OpenCaseID()
     {
-        bool keyYES = false;
+        bool hasKey = false;
         if (CI[caseid].UseKey)
         {
-            if (Ps.Keys > 0) { keyYES = true; }
+            if (Ps.Keys > 0) { hasKey = true; }
         }
-        else { keyYES = true; }
-        if (CI[caseid].CratePrice <= Ps.BP.GetInt() && keyYES)
+        else { hasKey = true; }
+        if (CI[caseid].CratePrice <= Ps.BP.GetInt() && hasKey)
         {
             if (CI[caseid].UseKey) { Ps.Keys--; }
             WarningWindow.SetActive(false);
@@ -123,50 +123,50 @@ public class OpenCase : MonoBehaviour
             ScrollSpeed = -2500;
             IsOpened = true;
             // The integer overload excludes the upper bound, so this yields 525..574.
-            Tormoza = Random.Range(525, 575);
-            int RareItemsGenerate = 0;
+            Braking = Random.Range(525, 575);
+            int itemIndex = 0;
             for (int i = 0; i < DropCount; i++)
             {
                 // Values run 0..999: blue 0–750 is 75.1%, purple 15%, rose 5%, red 4.5%, and gold
                 // 996–999 is 0.4%.
-                int ItemID = Random.Range(0, 1000);
-                int CaseCountID = 0;
+                int roll = Random.Range(0, 1000);
+                int rare = 0;
                 Sprite DropIMG = null;
 
-                if (ItemID >= 0 && ItemID <= 750) { RareItemsGenerate = Random.Range(0, CI[caseid].BlueItems.Length); CaseCountID = 0; DropIMG = CI[caseid].BlueItems[RareItemsGenerate].ItemImg; }//COMMON
-                else if (ItemID > 750 && ItemID <= 900) { RareItemsGenerate = Random.Range(0, CI[caseid].PurpleItems.Length); CaseCountID = 1; DropIMG = CI[caseid].PurpleItems[RareItemsGenerate].ItemImg; }//Свежее
-                else if (ItemID > 900 && ItemID <= 950) { RareItemsGenerate = Random.Range(0, CI[caseid].RozItems.Length); CaseCountID = 2; DropIMG = CI[caseid].RozItems[RareItemsGenerate].ItemImg; }
-                else if (ItemID > 950 && ItemID <= 995) { RareItemsGenerate = Random.Range(0, CI[caseid].RedItems.Length); CaseCountID = 3; DropIMG = CI[caseid].RedItems[RareItemsGenerate].ItemImg; }
-                else if (ItemID > 995 && ItemID <= 1000) { RareItemsGenerate = Random.Range(0, CI[caseid].GoldItems.Length); CaseCountID = 4; DropIMG = CI[caseid].GoldItems[RareItemsGenerate].ItemImg; }//GOLD
-                GameObject item = Instantiate(pref[CaseCountID], DropRuletka.position, Quaternion.identity, DropRuletka);
+                if (roll >= 0 && roll <= 750) { itemIndex = Random.Range(0, CI[caseid].BlueItems.Length); rare = 0; DropIMG = CI[caseid].BlueItems[itemIndex].ItemImg; }//COMMON
+                else if (roll > 750 && roll <= 900) { itemIndex = Random.Range(0, CI[caseid].PurpleItems.Length); rare = 1; DropIMG = CI[caseid].PurpleItems[itemIndex].ItemImg; }//Свежее
+                else if (roll > 900 && roll <= 950) { itemIndex = Random.Range(0, CI[caseid].RozItems.Length); rare = 2; DropIMG = CI[caseid].RozItems[itemIndex].ItemImg; }
+                else if (roll > 950 && roll <= 995) { itemIndex = Random.Range(0, CI[caseid].RedItems.Length); rare = 3; DropIMG = CI[caseid].RedItems[itemIndex].ItemImg; }
+                else if (roll > 995 && roll <= 1000) { itemIndex = Random.Range(0, CI[caseid].GoldItems.Length); rare = 4; DropIMG = CI[caseid].GoldItems[itemIndex].ItemImg; }//GOLD
+                GameObject item = Instantiate(pref[rare], DropRuletka.position, Quaternion.identity, DropRuletka);
                 item.transform.GetChild(0).GetComponent<Image>().sprite = DropIMG;
 
-                DropItemMono D = item.GetComponent<DropItemMono>();
-                D.RareItem = CaseCountID;
-                D.CaseID = caseid;
-                // RareItemsGenerate indexes the same tier array chosen above, so the entry's data
+                DropItemMono drop = item.GetComponent<DropItemMono>();
+                drop.RareItem = rare;
+                drop.CaseID = caseid;
+                // itemIndex indexes the same tier array chosen above, so the entry's data
                 // matches its sprite.
-                switch (CaseCountID)
+                switch (rare)
                 {
                     case 0:
-                        D.DDI = CI[caseid].BlueItems[RareItemsGenerate];
+                        drop.DDI = CI[caseid].BlueItems[itemIndex];
                         break;
                     case 1:
-                        D.DDI = CI[caseid].PurpleItems[RareItemsGenerate];
+                        drop.DDI = CI[caseid].PurpleItems[itemIndex];
                         break;
                     case 2:
-                        D.DDI = CI[caseid].RozItems[RareItemsGenerate];
+                        drop.DDI = CI[caseid].RozItems[itemIndex];
                         break;
                     case 3:
-                        D.DDI = CI[caseid].RedItems[RareItemsGenerate];
+                        drop.DDI = CI[caseid].RedItems[itemIndex];
                         break;
                     case 4:
-                        D.DDI = CI[caseid].GoldItems[RareItemsGenerate];
+                        drop.DDI = CI[caseid].GoldItems[itemIndex];
                         break;
                 }
 
                 item.transform.localScale = new Vector2(1, 1);
-                item.transform.name = pref[CaseCountID].name + i.ToString();
+                item.transform.name = pref[rare].name + i.ToString();
             }
 
             // Opening stays disabled until the roll stops and the result window re-enables it.
@@ -181,19 +181,19 @@ public class OpenCase : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the page for caseidd and rebuilds the item preview list, the key icon and the warning
+    /// Shows the page for case id and rebuilds the item preview list, the key icon and the warning
     /// state.
     /// </summary>
-    public void UpdateCaseMenu(int caseidd)
+    public void UpdateCaseMenu(int id)
     {
-        bool keyYES = false;
+        bool hasKey = false;
         ocp.SetActive(false);
-        caseid = caseidd;
+        caseid = id;
 
         this.gameObject.SetActive(true);
         DestroyDropList();
         // Shows the lock window if any earlier roll has finished.
-        if (ostanovochka)
+        if (rollStopped)
         {
             LockWindow.SetActive(true);
         }
@@ -202,16 +202,16 @@ public class OpenCase : MonoBehaviour
         if (!CI[caseid].UseKey)
         {
             KeyIcon.color = new Color32(255, 255, 255, 0);
-            keyYES = true;
+            hasKey = true;
         }
         else
         {
             KeyIcon.color = new Color32(255, 255, 255, 255);
-            if (Ps.Keys > 0) { keyYES = true; }
+            if (Ps.Keys > 0) { hasKey = true; }
         }
         // Uses the same affordability rule as OpenCaseID, so the warning predicts whether opening
         // will succeed.
-        if (Ps.BP.GetInt() >= CI[caseidd].CratePrice && keyYES) { WarningWindow.SetActive(false); }
+        if (Ps.BP.GetInt() >= CI[id].CratePrice && hasKey) { WarningWindow.SetActive(false); }
         else { WarningWindow.SetActive(true); }
         if(CI[caseid].CrateImg!=null)
             CaseIcon.sprite = CI[caseid].CrateImg;
@@ -275,14 +275,14 @@ public class OpenCase : MonoBehaviour
         achivmentManager.ChecArchivments(achivmentManager.achivmentsXP, achivmentManager.XpCount);
         Ps.RefreshText();
         FinalDropPrefab.SetActive(false);
-        sinitem = false;
+        swingItem = false;
 
     }
     public void TakeFinalDrop()
     {
         Inventory.AddItemTo(FinalDrop);
         FinalDropPrefab.SetActive(false);
-        sinitem = false;
+        swingItem = false;
     }
 
     /// <summary>
@@ -296,9 +296,8 @@ public class OpenCase : MonoBehaviour
         FinalDropPrefab.transform.GetChild(1).GetChild(0).GetComponent<Image>().sprite = FinalDrop.DDI.ItemImg;
         FinalDropPrefab.transform.GetChild(3).GetChild(0).GetComponent<Text>().text = "Sell (" + FinalDrop.DDI.BPprice + "BP)";
         FinalDropPrefab.transform.GetChild(4).GetChild(0).GetComponent<Text>().text = FinalDrop.DDI.ItemName;
-        sinitem = true;
-        int cid = FinalDrop.RareItem;
-        FinalDropPrefab.transform.GetChild(4).GetComponent<Image>().color = DropColors[cid];
+        swingItem = true;
+        FinalDropPrefab.transform.GetChild(4).GetComponent<Image>().color = DropColors[FinalDrop.RareItem];
         thisitemprice = FinalDrop.DDI.BPprice;
         FinalDropPrefab.SetActive(true);
         // Counts toward the interstitial only after the result is visible.
