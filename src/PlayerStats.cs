@@ -69,7 +69,7 @@ public class PlayerStats : MonoBehaviour
            BP=new SecureInt(15000);
         }
         RefreshText();
-        StartCoroutine(KeysKrasota());
+        StartCoroutine(SwapKeyImage());
     }
     
     void Update()
@@ -112,10 +112,9 @@ public class PlayerStats : MonoBehaviour
         fillLevelXp.fillAmount =XP*0.001f;
     }
 
-    public bool CheckBalance( int chekInt)
+    public bool CheckBalance( int checkInt)
     {
-        bool vozvrat = BP.GetInt() >= chekInt;
-        return vozvrat;
+        return BP.GetInt() >= checkInt;
     }
 
     public void NewVal()
@@ -164,26 +163,26 @@ public class PlayerStats : MonoBehaviour
     private void RefreshKeyInfo()
     {
         // Each key costs 700 BP, so 3 keys show "Buy (2100 BP)".
-        var Timttl =KeyBuyCount*700;
+        var price =KeyBuyCount*700;
         KeyDialoguePrefab.transform.GetChild(4).GetComponent<Text>().text = KeyBuyCount.ToString();
-        KeyDialoguePrefab.transform.GetChild(5).GetChild(0).GetComponent<Text>().text="Buy ("+Timttl+" BP)";
+        KeyDialoguePrefab.transform.GetChild(5).GetChild(0).GetComponent<Text>().text="Buy ("+price+" BP)";
     }
 
     public void BuyKeys()
     {
-        var Timttl =KeyBuyCount*700;
-        if (Timttl <= BP.GetInt())
+        var price =KeyBuyCount*700;
+        if (price <= BP.GetInt())
         {
-            SubtractionBalance(Timttl);
+            SubtractionBalance(price);
             AddKey(KeyBuyCount);
             CloseKeyDialogue();
         }
         
         
     }
-    public void KeyCountOper(bool sho)
+    public void KeyCountOper(bool increase)
     {
-        if (sho is true)
+        if (increase)
         {
             KeyBuyCount++;
         }
@@ -207,9 +206,9 @@ public class PlayerStats : MonoBehaviour
     
 
     
-    public void AddKey(int Countt)
+    public void AddKey(int count)
     {
-        Keys+=Countt;
+        Keys+=count;
         RefreshText();
     }
     
@@ -218,11 +217,11 @@ public class PlayerStats : MonoBehaviour
     /// Swaps the key image once a second; each run starts the next one, so it keeps going while the
     /// object is active.
     /// </summary>
-    IEnumerator KeysKrasota() {
+    IEnumerator SwapKeyImage() {
         yield return new WaitForSeconds(1f);
 
         KeysPikcha.sprite = KeysSpries[Random.Range(0, KeysSpries.Length)];
-        StartCoroutine(KeysKrasota());
+        StartCoroutine(SwapKeyImage());
     }
 
    
