@@ -57,15 +57,13 @@ public class Craft : MonoBehaviour
         // Exactly ten items of one rarity are traded; any other count does nothing.
         if (craftItems.Count == 10)
         {
-            int a;
             for (int i = 0; i <= craftItems.Count - 1; i++)
             {
                 inventoryManager.InvItems.Remove(craftItems[i]);
             }
-            DropItemsFindl();
+            FindDropItems();
             // The reward is drawn evenly from the next rarity's pool of the case in CaseIDSetting.
-            a = Random.Range(0, dropItems.Length);
-            FinalDrop.DDI = dropItems[a];
+            FinalDrop.DDI = dropItems[Random.Range(0, dropItems.Length)];
             // The reward is one rarity above the items spent, e.g. RareSetting 0 gives rarity 1.
             FinalDrop.RareItem = RareSetting + 1;
             FinalDrop.CaseID = CaseIDSetting;
@@ -78,7 +76,7 @@ public class Craft : MonoBehaviour
             dropItems = null;
         }
     }
-    void DropItemsFindl()
+    void FindDropItems()
     {
         // Rarities 0 to 3 have a next pool; gold (4) has none and leaves dropItems null.
         switch (RareSetting)
@@ -112,8 +110,8 @@ public class Craft : MonoBehaviour
     {
         // Count/4 is integer division, so Ceil never rounds up: 7 items gives 1 row, and one extra
         // 165-unit row is always added.
-        float a = Mathf.Ceil(inventoryItems.Count/4);
-        InventoryPanel.GetComponent<RectTransform>().sizeDelta = new Vector2(4.5f, 165*a+165);
+        float rows = Mathf.Ceil(inventoryItems.Count/4);
+        InventoryPanel.GetComponent<RectTransform>().sizeDelta = new Vector2(4.5f, 165*rows+165);
     }
     public void Refresh()
     {
@@ -163,27 +161,27 @@ public class Craft : MonoBehaviour
                 // Inventory buttons honour the case filter; craft-panel buttons are always drawn.
                 if (!NotCaseIdSetting && items[i].CaseID == CaseIDSetting)
                 {
-                    GameObject k = Instantiate(prefab, panel.position, Quaternion.identity, panel);
-                    k.transform.GetChild(0).GetComponent<Image>().sprite = Resources.Load<Sprite>(items[i].ItemImg);
-                    k.transform.GetChild(1).GetComponent<Image>().color = inventoryManager.OC.DropColors[items[i].Rare];
-                    k.GetComponent<ItemCraftButtonInvent>().craft = gameObject.GetComponent<Craft>();
-                    k.GetComponent<ItemCraftButtonInvent>().inventoryItem = items[i];
+                    GameObject button = Instantiate(prefab, panel.position, Quaternion.identity, panel);
+                    button.transform.GetChild(0).GetComponent<Image>().sprite = Resources.Load<Sprite>(items[i].ItemImg);
+                    button.transform.GetChild(1).GetComponent<Image>().color = inventoryManager.OC.DropColors[items[i].Rare];
+                    button.GetComponent<ItemCraftButtonInvent>().craft = gameObject.GetComponent<Craft>();
+                    button.GetComponent<ItemCraftButtonInvent>().inventoryItem = items[i];
                 }
                 else if (NotCaseIdSetting)
                 {
-                    GameObject k = Instantiate(prefab, panel.position, Quaternion.identity, panel);
-                    k.transform.GetChild(0).GetComponent<Image>().sprite = Resources.Load<Sprite>(items[i].ItemImg);
-                    k.transform.GetChild(1).GetComponent<Image>().color = inventoryManager.OC.DropColors[items[i].Rare];
-                    k.GetComponent<ItemCraftButtonInvent>().craft = gameObject.GetComponent<Craft>();
-                    k.GetComponent<ItemCraftButtonInvent>().inventoryItem = items[i];
+                    GameObject button = Instantiate(prefab, panel.position, Quaternion.identity, panel);
+                    button.transform.GetChild(0).GetComponent<Image>().sprite = Resources.Load<Sprite>(items[i].ItemImg);
+                    button.transform.GetChild(1).GetComponent<Image>().color = inventoryManager.OC.DropColors[items[i].Rare];
+                    button.GetComponent<ItemCraftButtonInvent>().craft = gameObject.GetComponent<Craft>();
+                    button.GetComponent<ItemCraftButtonInvent>().inventoryItem = items[i];
                 }
             }
             if (prefab.GetComponent<ItemCraftButton>()){
-                GameObject k = Instantiate(prefab, panel.position, Quaternion.identity, panel);
-                k.transform.GetChild(0).GetComponent<Image>().sprite = Resources.Load<Sprite>(items[i].ItemImg);
-                k.transform.GetChild(1).GetComponent<Image>().color = inventoryManager.OC.DropColors[items[i].Rare];
-                k.GetComponent<ItemCraftButton>().craft = gameObject.GetComponent<Craft>();
-                k.GetComponent<ItemCraftButton>().inventoryItem = items[i];
+                GameObject button = Instantiate(prefab, panel.position, Quaternion.identity, panel);
+                button.transform.GetChild(0).GetComponent<Image>().sprite = Resources.Load<Sprite>(items[i].ItemImg);
+                button.transform.GetChild(1).GetComponent<Image>().color = inventoryManager.OC.DropColors[items[i].Rare];
+                button.GetComponent<ItemCraftButton>().craft = gameObject.GetComponent<Craft>();
+                button.GetComponent<ItemCraftButton>().inventoryItem = items[i];
             }
         }
     }
@@ -198,9 +196,9 @@ public class Craft : MonoBehaviour
         Ps.SummBalance(thisitemprice);
         // Integer division happens before rounding: a 59 BP item gives 2 XP, and anything below 20
         // gives none.
-        int a = Mathf.RoundToInt(thisitemprice/20);
-        Ps.XP += a;
-        achivmentManager.XpCount += a;
+        int xpadd = Mathf.RoundToInt(thisitemprice/20);
+        Ps.XP += xpadd;
+        achivmentManager.XpCount += xpadd;
         achivmentManager.ChecArchivments(achivmentManager.achivmentsXP, achivmentManager.XpCount);
         Ps.RefreshText();
         FinalDropWindow.SetActive(false);

@@ -39,13 +39,13 @@ public class InventoryManager : MonoBehaviour
             craft.Refresh();
             for (int i = 0; i < InvItems.Count; i++)
             {
-                GameObject a = Instantiate(CellPrefab, InventoryBank.position, Quaternion.identity, InventoryBank);
-                DabDaya(a, i);
+                GameObject cell = Instantiate(CellPrefab, InventoryBank.position, Quaternion.identity, InventoryBank);
+                FillCell(cell, i);
             }
             // Count / 6 is integer division before Ceil, so 13 items gives 2 and a height of 165 *
             // 2 + 165 = 495; the extra 165 leaves room for one more row.
-            float x = Mathf.Ceil((InvItems.Count / 6));
-            InventoryBank.gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(4.5f, 165 * x + 165);
+            float rows = Mathf.Ceil((InvItems.Count / 6));
+            InventoryBank.gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(4.5f, 165 * rows + 165);
         }
         else
         {
@@ -57,44 +57,44 @@ public class InventoryManager : MonoBehaviour
             {
                 if (InvItems[i].Rare == 4)
                 {
-                    GameObject a = Instantiate(CellPrefab, InventoryBank.position, Quaternion.identity, InventoryBank);
-                    DabDaya(a, i);
+                    GameObject cell = Instantiate(CellPrefab, InventoryBank.position, Quaternion.identity, InventoryBank);
+                    FillCell(cell, i);
                 }
             }
             for (int i = 0; i < InvItems.Count; i++)
             {
                 if (InvItems[i].Rare == 3)
                 {
-                    GameObject a = Instantiate(CellPrefab, InventoryBank.position, Quaternion.identity, InventoryBank);
-                    DabDaya(a, i);
+                    GameObject cell = Instantiate(CellPrefab, InventoryBank.position, Quaternion.identity, InventoryBank);
+                    FillCell(cell, i);
                 }
             }
             for (int i = 0; i < InvItems.Count; i++)
             {
                 if (InvItems[i].Rare == 2)
                 {
-                    GameObject a = Instantiate(CellPrefab, InventoryBank.position, Quaternion.identity, InventoryBank);
-                    DabDaya(a, i);
+                    GameObject cell = Instantiate(CellPrefab, InventoryBank.position, Quaternion.identity, InventoryBank);
+                    FillCell(cell, i);
                 }
             }
             for (int i = 0; i < InvItems.Count; i++)
             {
                 if (InvItems[i].Rare == 1)
                 {
-                    GameObject a = Instantiate(CellPrefab, InventoryBank.position, Quaternion.identity, InventoryBank);
-                    DabDaya(a, i);
+                    GameObject cell = Instantiate(CellPrefab, InventoryBank.position, Quaternion.identity, InventoryBank);
+                    FillCell(cell, i);
                 }
             }
             for (int i = 0; i < InvItems.Count; i++)
             {
                 if (InvItems[i].Rare == 0)
                 {
-                    GameObject a = Instantiate(CellPrefab, InventoryBank.position, Quaternion.identity, InventoryBank);
-                    DabDaya(a, i);
+                    GameObject cell = Instantiate(CellPrefab, InventoryBank.position, Quaternion.identity, InventoryBank);
+                    FillCell(cell, i);
                 }
             }
-            float x = Mathf.Ceil((InvItems.Count / 6));
-            InventoryBank.gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(4.5f, 165 * x + 165);
+            float rows = Mathf.Ceil((InvItems.Count / 6));
+            InventoryBank.gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(4.5f, 165 * rows + 165);
         }
 
     }
@@ -104,7 +104,7 @@ public class InventoryManager : MonoBehaviour
         InvItems.Add(new InventoryItem());
         InventoryItem item = InvItems[InvItems.Count - 1];
 
-        // Stored as a path because DabDaya loads it back with Resources.Load, so the sprite must
+        // Stored as a path because FillCell loads it back with Resources.Load, so the sprite must
         // sit under a Resources folder in the case's folder.
         item.ItemImg = OC.CaseFolderName[dd.CaseID] + "/" + dd.DDI.ItemImg.name;
         item.ItemName = dd.DDI.ItemName;
@@ -158,7 +158,7 @@ public class InventoryManager : MonoBehaviour
         playerStats.XP += XP;
         achivmentManager.XpCount += XP;
         achivmentManager.ChecArchivments(achivmentManager.achivmentsXP, achivmentManager.XpCount);
-        // SellItemID must be an index into InvItems. DabDaya sets inventID to the list index, not
+        // SellItemID must be an index into InvItems. FillCell sets inventID to the list index, not
         // the on-screen position, so this stays correct in the grouped view.
         InvItems.RemoveAt(SellItemID);
         playerStats.RefreshText();
@@ -175,19 +175,19 @@ public class InventoryManager : MonoBehaviour
         UpdateInventoryItems();
     }
 
-    private void DabDaya(GameObject ThisCell, int i)
+    private void FillCell(GameObject cell, int i)
     {
-        ThisCell.transform.GetChild(0).GetComponent<Image>().sprite = Resources.Load<Sprite>(InvItems[i].ItemImg);
+        cell.transform.GetChild(0).GetComponent<Image>().sprite = Resources.Load<Sprite>(InvItems[i].ItemImg);
         // Rare indexes OC.DropColors, so it must be within that array.
-        ThisCell.transform.GetChild(1).GetComponent<Image>().color = OC.DropColors[InvItems[i].Rare];
-        ThisCell.GetComponent<DropItemMono>().DDI = new DropItem();
-        ThisCell.GetComponent<DropItemMono>().RareItem = InvItems[i].Rare;
-        ThisCell.GetComponent<DropItemMono>().CaseID = InvItems[i].CaseID;
-        ThisCell.GetComponent<DropItemMono>().DDI.ItemImg = Resources.Load<Sprite>(InvItems[i].ItemImg);
-        ThisCell.GetComponent<DropItemMono>().DDI.ItemName = InvItems[i].ItemName;
-        ThisCell.GetComponent<DropItemMono>().DDI.BPprice = InvItems[i].BPprice;
+        cell.transform.GetChild(1).GetComponent<Image>().color = OC.DropColors[InvItems[i].Rare];
+        cell.GetComponent<DropItemMono>().DDI = new DropItem();
+        cell.GetComponent<DropItemMono>().RareItem = InvItems[i].Rare;
+        cell.GetComponent<DropItemMono>().CaseID = InvItems[i].CaseID;
+        cell.GetComponent<DropItemMono>().DDI.ItemImg = Resources.Load<Sprite>(InvItems[i].ItemImg);
+        cell.GetComponent<DropItemMono>().DDI.ItemName = InvItems[i].ItemName;
+        cell.GetComponent<DropItemMono>().DDI.BPprice = InvItems[i].BPprice;
         // Cells call back into this manager, and inventID ties each cell to its InvItems entry.
-        ThisCell.GetComponent<DropItemMono>().inventoryManager = gameObject.GetComponent<InventoryManager>();
-        ThisCell.GetComponent<DropItemMono>().inventID = i;
+        cell.GetComponent<DropItemMono>().inventoryManager = gameObject.GetComponent<InventoryManager>();
+        cell.GetComponent<DropItemMono>().inventID = i;
     }
 }
