@@ -65,7 +65,7 @@ public class AchivmentManager : MonoBehaviour
         }     
     }
 
-    public void ChecArchivments(Achivment[] achivments, int AchivInt)
+    public void CheckAchivments(Achivment[] achivments, int AchivInt)
     {
         for (int i = 0; i <= achivments.Length-1; i++)
         {
@@ -97,7 +97,7 @@ public class AchivmentManager : MonoBehaviour
             }
         }
     }
-    private void CheckAcivUnLockCount(Achivment[] achivments)
+    private void CheckAchivUnLockCount(Achivment[] achivments)
     {
         for (int i = 0; i <= achivments.Length - 1; i++)
         {
@@ -120,10 +120,10 @@ public class AchivmentManager : MonoBehaviour
         // For example, 3 level, 4 bought, 2 opened and 5 XP entries give a total of 14.
         AchivCount = achivmentsLvL.Length + achivmentsBP.Length + achivmentsCase.Length + achivmentsXP.Length;
 
-        CheckAcivUnLockCount(achivmentsLvL);
-        CheckAcivUnLockCount(achivmentsBP);
-        CheckAcivUnLockCount(achivmentsCase);
-        CheckAcivUnLockCount(achivmentsXP);
+        CheckAchivUnLockCount(achivmentsLvL);
+        CheckAchivUnLockCount(achivmentsBP);
+        CheckAchivUnLockCount(achivmentsCase);
+        CheckAchivUnLockCount(achivmentsXP);
 
         achivmenProgress.text = AchivUnLockCount + "/" + AchivCount;
 

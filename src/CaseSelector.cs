@@ -7,8 +7,8 @@ public class CaseSelector : MonoBehaviour
     /// Holds whatever id ChangeCaseID last set; nothing here checks that it is a valid case index.
     /// </summary>
     public int CaseId;
-    public void ChangeCaseID(int postcaseid)
+    public void ChangeCaseID(int caseId)
     {
-        CaseId = postcaseid;
+        CaseId = caseId;
     }
 }

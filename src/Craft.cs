@@ -199,7 +199,7 @@ public class Craft : MonoBehaviour
         int xpadd = Mathf.RoundToInt(thisitemprice/20);
         Ps.XP += xpadd;
         achivmentManager.XpCount += xpadd;
-        achivmentManager.ChecArchivments(achivmentManager.achivmentsXP, achivmentManager.XpCount);
+        achivmentManager.CheckAchivments(achivmentManager.achivmentsXP, achivmentManager.XpCount);
         Ps.RefreshText();
         FinalDropWindow.SetActive(false);
     }

@@ -157,7 +157,7 @@ public class InventoryManager : MonoBehaviour
         int XP = Mathf.RoundToInt(SellItemBP/20);
         playerStats.XP += XP;
         achivmentManager.XpCount += XP;
-        achivmentManager.ChecArchivments(achivmentManager.achivmentsXP, achivmentManager.XpCount);
+        achivmentManager.CheckAchivments(achivmentManager.achivmentsXP, achivmentManager.XpCount);
         // SellItemID must be an index into InvItems. FillCell sets inventID to the list index, not
         // the on-screen position, so this stays correct in the grouped view.
         InvItems.RemoveAt(SellItemID);

@@ -14,10 +14,10 @@ public class Message
     public Sprite MesSprite;
     public string MesText;
 
-    public Message(Sprite spriteE, string textE)
+    public Message(Sprite sprite, string text)
     {
-        MesSprite = spriteE;
-        MesText = textE;
+        MesSprite = sprite;
+        MesText = text;
     }
 }
 /// <summary>
@@ -66,7 +66,7 @@ public class MessageWindow : MonoBehaviour
         // The next notice starts only after the panel is hidden and another TimerTime has passed.
         if(messages.Count>0 && panel.activeSelf == false && !Active)
         {
-            StartCoroutine(Timer2());
+            StartCoroutine(NextMessageTimer());
         }
     }
     //метод указания текста окна
@@ -102,7 +102,7 @@ public class MessageWindow : MonoBehaviour
         Active = false;
     }
 
-    IEnumerator Timer2()
+    IEnumerator NextMessageTimer()
     {
         yield return new WaitForSeconds(TimerTime);
         MessageWindowActive();

@@ -114,8 +114,8 @@ public class OpenCase : MonoBehaviour
             MMM.CaseOpened++;
             achivmentManager.CaseOpenedCount++;
             achivmentManager.CasePayCount += CI[caseid].CratePrice;
-            achivmentManager.ChecArchivments(achivmentManager.achivmentsBP, achivmentManager.CasePayCount);
-            achivmentManager.ChecArchivments(achivmentManager.achivmentsCase, achivmentManager.CaseOpenedCount);
+            achivmentManager.CheckAchivments(achivmentManager.achivmentsBP, achivmentManager.CasePayCount);
+            achivmentManager.CheckAchivments(achivmentManager.achivmentsCase, achivmentManager.CaseOpenedCount);
 
             LockWindow.SetActive(false);
             Ps.SubtractionBalance(CI[caseid].CratePrice);
@@ -272,7 +272,7 @@ public class OpenCase : MonoBehaviour
         int xpadd = Mathf.RoundToInt(thisitemprice / 20);
         Ps.XP += xpadd;
         achivmentManager.XpCount += xpadd;
-        achivmentManager.ChecArchivments(achivmentManager.achivmentsXP, achivmentManager.XpCount);
+        achivmentManager.CheckAchivments(achivmentManager.achivmentsXP, achivmentManager.XpCount);
         Ps.RefreshText();
         FinalDropPrefab.SetActive(false);
         swingItem = false;

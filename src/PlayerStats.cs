@@ -97,7 +97,7 @@ public class PlayerStats : MonoBehaviour
     public void LvlUp()
     {
         messageWindow.MessageWindowOn(lvlUpSprite,lvlUpText);
-        achivmentManager.ChecArchivments(achivmentManager.achivmentsLvL,Level);
+        achivmentManager.CheckAchivments(achivmentManager.achivmentsLvL,Level);
         // Shows the next level, e.g. reaching level 5 displays 6.
         Panelka.GetChild(2).GetComponent<Text>().text = (Level + 1).ToString();
     }

@@ -65,14 +65,14 @@ public class RewardsManager : MonoBehaviour
         }
     }
     /// <summary>
-    /// Uses current-culture formatting, and ConvertDataTime parses with the same culture, so the
+    /// Uses current-culture formatting, and ConvertDateTime parses with the same culture, so the
     /// string round-trips only under an unchanged culture.
     /// </summary>
     public string ConvertString()
     {
         return NextDailyRewards.ToString();
     }
-    public DateTime ConvertDataTime(string str)
+    public DateTime ConvertDateTime(string str)
     {
         return Convert.ToDateTime(str);
     }

@@ -26,7 +26,7 @@ public class SaveManager : MonoBehaviour
 
         if (PlayerPrefs.HasKey("BP"))
         {
-            UploadSave();
+            LoadSave();
         }
     }
 
@@ -59,7 +59,7 @@ public class SaveManager : MonoBehaviour
                 
     }
 
-    public void UploadSave()
+    public void LoadSave()
     {
         playerStats.BP = new SecureInt( decoder(k, PlayerPrefs.GetInt("BP")));
         playerStats.XP = decoder(k, PlayerPrefs.GetInt("XP"));
@@ -79,7 +79,7 @@ public class SaveManager : MonoBehaviour
         achivmentManager.GoldItemsCount = decoder(k, PlayerPrefs.GetInt("GoldItemsCount"));
 
         rewardsManager.FirstApproachs = System.Convert.ToBoolean(PlayerPrefs.GetString("FirstApproachs"));
-        rewardsManager.NextDailyRewards = rewardsManager.ConvertDataTime(PlayerPrefs.GetString("NextDailyRewards"));
+        rewardsManager.NextDailyRewards = rewardsManager.ConvertDateTime(PlayerPrefs.GetString("NextDailyRewards"));
 
         if (File.Exists(Application.persistentDataPath + "/data.sv"))
         {

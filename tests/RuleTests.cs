@@ -35,8 +35,8 @@ public class RuleTests : Play
     public void Achievements_UnlockAtTheTargetWithOneNoticeOnly()
     {
         var manager = Get<AchivmentManager>();
-        manager.ChecArchivments(manager.achivmentsCase, 1);
-        manager.ChecArchivments(manager.achivmentsCase, 2);
+        manager.CheckAchivments(manager.achivmentsCase, 1);
+        manager.CheckAchivments(manager.achivmentsCase, 2);
         Assert.Equal((true, false, 0.04f), (manager.achivmentsCase[0].unLock, manager.achivmentsCase[1].unLock, manager.achivmentsCase[1].AchivProg));
         Do("wait 2.1");
         Assert.True(Shown("MessagePanel"));
