@@ -59,8 +59,7 @@ public class RewardsManager : MonoBehaviour
         {
             playerStats.SummBalance(DailyRewardsBP);
             // The next claim is one day after the moment of claiming, not at a fixed time of day.
-            NextDailyRewards = System.DateTime.Now;
-            NextDailyRewards = NextDailyRewards.AddDays(1);
+            NextDailyRewards = DateTime.Now.AddDays(1);
             FirstApproachs = false;
         }
     }
