@@ -53,7 +53,7 @@ public class CoinFlipGame : MonoBehaviour
         coin.transform.parent.gameObject.SetActive(false);
         CoinInterface.transform.GetChild(6).gameObject.SetActive(true);
         CoinInterface.transform.GetChild(6).GetComponent<Animator>().Play("Loadinggg");
-        CoinInterface.transform.GetChild(6).GetChild(0).GetComponent<Text>().text = "3";
+        CoinInterface.transform.GetChild(6).GetChild(0).GetComponent<Text>().text = countdown.ToString();
         StartCoroutine(CountdownTick());
         yield return new WaitForSeconds(3);
         CoinInterface.transform.GetChild(6).gameObject.SetActive(false);
