@@ -161,27 +161,27 @@ public class Craft : MonoBehaviour
                 // Inventory buttons honour the case filter; craft-panel buttons are always drawn.
                 if (!NotCaseIdSetting && items[i].CaseID == CaseIDSetting)
                 {
-                    GameObject button = Instantiate(prefab, panel.position, Quaternion.identity, panel);
-                    button.transform.GetChild(0).GetComponent<Image>().sprite = Resources.Load<Sprite>(items[i].ItemImg);
-                    button.transform.GetChild(1).GetComponent<Image>().color = inventoryManager.OC.DropColors[items[i].Rare];
-                    button.GetComponent<ItemCraftButtonInvent>().craft = gameObject.GetComponent<Craft>();
-                    button.GetComponent<ItemCraftButtonInvent>().inventoryItem = items[i];
+                    GameObject k = Instantiate(prefab, panel.position, Quaternion.identity, panel);
+                    k.transform.GetChild(0).GetComponent<Image>().sprite = Resources.Load<Sprite>(items[i].ItemImg);
+                    k.transform.GetChild(1).GetComponent<Image>().color = inventoryManager.OC.DropColors[items[i].Rare];
+                    k.GetComponent<ItemCraftButtonInvent>().craft = gameObject.GetComponent<Craft>();
+                    k.GetComponent<ItemCraftButtonInvent>().inventoryItem = items[i];
                 }
                 else if (NotCaseIdSetting)
                 {
-                    GameObject button = Instantiate(prefab, panel.position, Quaternion.identity, panel);
-                    button.transform.GetChild(0).GetComponent<Image>().sprite = Resources.Load<Sprite>(items[i].ItemImg);
-                    button.transform.GetChild(1).GetComponent<Image>().color = inventoryManager.OC.DropColors[items[i].Rare];
-                    button.GetComponent<ItemCraftButtonInvent>().craft = gameObject.GetComponent<Craft>();
-                    button.GetComponent<ItemCraftButtonInvent>().inventoryItem = items[i];
+                    GameObject k = Instantiate(prefab, panel.position, Quaternion.identity, panel);
+                    k.transform.GetChild(0).GetComponent<Image>().sprite = Resources.Load<Sprite>(items[i].ItemImg);
+                    k.transform.GetChild(1).GetComponent<Image>().color = inventoryManager.OC.DropColors[items[i].Rare];
+                    k.GetComponent<ItemCraftButtonInvent>().craft = gameObject.GetComponent<Craft>();
+                    k.GetComponent<ItemCraftButtonInvent>().inventoryItem = items[i];
                 }
             }
             if (prefab.GetComponent<ItemCraftButton>()){
-                GameObject button = Instantiate(prefab, panel.position, Quaternion.identity, panel);
-                button.transform.GetChild(0).GetComponent<Image>().sprite = Resources.Load<Sprite>(items[i].ItemImg);
-                button.transform.GetChild(1).GetComponent<Image>().color = inventoryManager.OC.DropColors[items[i].Rare];
-                button.GetComponent<ItemCraftButton>().craft = gameObject.GetComponent<Craft>();
-                button.GetComponent<ItemCraftButton>().inventoryItem = items[i];
+                GameObject k = Instantiate(prefab, panel.position, Quaternion.identity, panel);
+                k.transform.GetChild(0).GetComponent<Image>().sprite = Resources.Load<Sprite>(items[i].ItemImg);
+                k.transform.GetChild(1).GetComponent<Image>().color = inventoryManager.OC.DropColors[items[i].Rare];
+                k.GetComponent<ItemCraftButton>().craft = gameObject.GetComponent<Craft>();
+                k.GetComponent<ItemCraftButton>().inventoryItem = items[i];
             }
         }
     }

@@ -39,8 +39,8 @@ public class InventoryManager : MonoBehaviour
             craft.Refresh();
             for (int i = 0; i < InvItems.Count; i++)
             {
-                GameObject cell = Instantiate(CellPrefab, InventoryBank.position, Quaternion.identity, InventoryBank);
-                FillCell(cell, i);
+                GameObject a = Instantiate(CellPrefab, InventoryBank.position, Quaternion.identity, InventoryBank);
+                FillCell(a, i);
             }
             // Count / 6 is integer division before Ceil, so 13 items gives 2 and a height of 165 *
             // 2 + 165 = 495; the extra 165 leaves room for one more row.
@@ -57,40 +57,40 @@ public class InventoryManager : MonoBehaviour
             {
                 if (InvItems[i].Rare == 4)
                 {
-                    GameObject cell = Instantiate(CellPrefab, InventoryBank.position, Quaternion.identity, InventoryBank);
-                    FillCell(cell, i);
+                    GameObject a = Instantiate(CellPrefab, InventoryBank.position, Quaternion.identity, InventoryBank);
+                    FillCell(a, i);
                 }
             }
             for (int i = 0; i < InvItems.Count; i++)
             {
                 if (InvItems[i].Rare == 3)
                 {
-                    GameObject cell = Instantiate(CellPrefab, InventoryBank.position, Quaternion.identity, InventoryBank);
-                    FillCell(cell, i);
+                    GameObject a = Instantiate(CellPrefab, InventoryBank.position, Quaternion.identity, InventoryBank);
+                    FillCell(a, i);
                 }
             }
             for (int i = 0; i < InvItems.Count; i++)
             {
                 if (InvItems[i].Rare == 2)
                 {
-                    GameObject cell = Instantiate(CellPrefab, InventoryBank.position, Quaternion.identity, InventoryBank);
-                    FillCell(cell, i);
+                    GameObject a = Instantiate(CellPrefab, InventoryBank.position, Quaternion.identity, InventoryBank);
+                    FillCell(a, i);
                 }
             }
             for (int i = 0; i < InvItems.Count; i++)
             {
                 if (InvItems[i].Rare == 1)
                 {
-                    GameObject cell = Instantiate(CellPrefab, InventoryBank.position, Quaternion.identity, InventoryBank);
-                    FillCell(cell, i);
+                    GameObject a = Instantiate(CellPrefab, InventoryBank.position, Quaternion.identity, InventoryBank);
+                    FillCell(a, i);
                 }
             }
             for (int i = 0; i < InvItems.Count; i++)
             {
                 if (InvItems[i].Rare == 0)
                 {
-                    GameObject cell = Instantiate(CellPrefab, InventoryBank.position, Quaternion.identity, InventoryBank);
-                    FillCell(cell, i);
+                    GameObject a = Instantiate(CellPrefab, InventoryBank.position, Quaternion.identity, InventoryBank);
+                    FillCell(a, i);
                 }
             }
             float rows = Mathf.Ceil((InvItems.Count / 6));
@@ -175,19 +175,19 @@ public class InventoryManager : MonoBehaviour
         UpdateInventoryItems();
     }
 
-    private void FillCell(GameObject cell, int i)
+    private void FillCell(GameObject ThisCell, int i)
     {
-        cell.transform.GetChild(0).GetComponent<Image>().sprite = Resources.Load<Sprite>(InvItems[i].ItemImg);
+        ThisCell.transform.GetChild(0).GetComponent<Image>().sprite = Resources.Load<Sprite>(InvItems[i].ItemImg);
         // Rare indexes OC.DropColors, so it must be within that array.
-        cell.transform.GetChild(1).GetComponent<Image>().color = OC.DropColors[InvItems[i].Rare];
-        cell.GetComponent<DropItemMono>().DDI = new DropItem();
-        cell.GetComponent<DropItemMono>().RareItem = InvItems[i].Rare;
-        cell.GetComponent<DropItemMono>().CaseID = InvItems[i].CaseID;
-        cell.GetComponent<DropItemMono>().DDI.ItemImg = Resources.Load<Sprite>(InvItems[i].ItemImg);
-        cell.GetComponent<DropItemMono>().DDI.ItemName = InvItems[i].ItemName;
-        cell.GetComponent<DropItemMono>().DDI.BPprice = InvItems[i].BPprice;
-        // Cells call back into this manager, and inventID ties each cell to its InvItems entry.
-        cell.GetComponent<DropItemMono>().inventoryManager = gameObject.GetComponent<InventoryManager>();
-        cell.GetComponent<DropItemMono>().inventID = i;
+        ThisCell.transform.GetChild(1).GetComponent<Image>().color = OC.DropColors[InvItems[i].Rare];
+        ThisCell.GetComponent<DropItemMono>().DDI = new DropItem();
+        ThisCell.GetComponent<DropItemMono>().RareItem = InvItems[i].Rare;
+        ThisCell.GetComponent<DropItemMono>().CaseID = InvItems[i].CaseID;
+        ThisCell.GetComponent<DropItemMono>().DDI.ItemImg = Resources.Load<Sprite>(InvItems[i].ItemImg);
+        ThisCell.GetComponent<DropItemMono>().DDI.ItemName = InvItems[i].ItemName;
+        ThisCell.GetComponent<DropItemMono>().DDI.BPprice = InvItems[i].BPprice;
+        // Cells call back into this manager, and inventID ties each ThisCell to its InvItems entry.
+        ThisCell.GetComponent<DropItemMono>().inventoryManager = gameObject.GetComponent<InventoryManager>();
+        ThisCell.GetComponent<DropItemMono>().inventID = i;
     }
 }

@@ -141,27 +141,27 @@ public class OpenCase : MonoBehaviour
                 GameObject item = Instantiate(pref[rare], DropRuletka.position, Quaternion.identity, DropRuletka);
                 item.transform.GetChild(0).GetComponent<Image>().sprite = DropIMG;
 
-                DropItemMono drop = item.GetComponent<DropItemMono>();
-                drop.RareItem = rare;
-                drop.CaseID = caseid;
+                DropItemMono D = item.GetComponent<DropItemMono>();
+                D.RareItem = rare;
+                D.CaseID = caseid;
                 // itemIndex indexes the same tier array chosen above, so the entry's data
                 // matches its sprite.
                 switch (rare)
                 {
                     case 0:
-                        drop.DDI = CI[caseid].BlueItems[itemIndex];
+                        D.DDI = CI[caseid].BlueItems[itemIndex];
                         break;
                     case 1:
-                        drop.DDI = CI[caseid].PurpleItems[itemIndex];
+                        D.DDI = CI[caseid].PurpleItems[itemIndex];
                         break;
                     case 2:
-                        drop.DDI = CI[caseid].RozItems[itemIndex];
+                        D.DDI = CI[caseid].RozItems[itemIndex];
                         break;
                     case 3:
-                        drop.DDI = CI[caseid].RedItems[itemIndex];
+                        D.DDI = CI[caseid].RedItems[itemIndex];
                         break;
                     case 4:
-                        drop.DDI = CI[caseid].GoldItems[itemIndex];
+                        D.DDI = CI[caseid].GoldItems[itemIndex];
                         break;
                 }
 
